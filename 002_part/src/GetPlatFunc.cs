@@ -7,7 +7,7 @@ class GetPlatFunc : MonoBehaviour
 {
     public IPlatFuncs Get()
     {
-        // Returns null when the prefab has no DLManager, even if it holds another platform class.
-        return gameObject.GetComponent<DLManager>();
+        // Whichever platform class the prefab holds, DLManager or UCManager.
+        return gameObject.GetComponent<IPlatFuncs>();
     }
 }

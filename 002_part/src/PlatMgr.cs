@@ -40,6 +40,7 @@ class PlatMgr
 //平台登录成功回调
     private void OnPlatLoginCallBack(string uid)
     {
+        platFuc.LoginServer();
     }
 
 //平台支付回调

@@ -61,10 +61,10 @@ class UCManager : BasePlatFunc, IPlatCallBack, IPlatFuncs
         jo.Call("ShowToolBar", new object[] { isShow });
     }
 
-    public void SetLoginCallBack(Action<string> loginCallBack)
+    public override void SetLoginCallBack(Action<string> loginCallBack)
     {
-        // Keeps its own field instead of the base class delegate, so the base login delegate is
-        // not used here.
+        // Keeps its own field instead of the base class delegate; overriding makes PlatMgr's call
+        // through BasePlatFunc land here too.
         this.loginCallBack = loginCallBack;
     }
 

@@ -8,11 +8,6 @@ namespace UnityFramework.Resource
 	public delegate void OnDownloadResCallback (byte[] bytes);
 
 	/// <summary>
-	/// Load states of a resource, from starting to usable.
-	/// </summary>
-	enum Status{Invalid, Loading, Decompressing, Valid}
-	
-	/// <summary>
 	/// Explicit zero start keeps the numeric values stable if stored or compared as integers.
 	/// </summary>
 	enum UFResourceObjectType {Text = 0, Scene, GameObject, Texture, Audio, Animation, Mesh, Download, Object};
