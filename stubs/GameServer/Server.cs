@@ -1,4 +1,4 @@
-// Stand-in of the mobile game's server: answers the client's calls on 127.0.0.1 with canned data.
+// Stand-in of the mobile game's server: answers the client's calls on 127.0.0.1 from its own small data file.
 using System;
 using System.Collections.Generic;
 using System.IO;
