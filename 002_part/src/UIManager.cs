@@ -105,14 +105,15 @@ class UIManager
     }
 
     /// <summary>
-    /// Updates the open frames; a frame's viewports stay on only while no other open frame
-    /// disables them.
+    /// Updates every frame, open or not; an open frame's viewports stay on only while no other
+    /// open frame disables them.
     /// </summary>
     public void Update()
     {
         List<BaseFrame> actived = new List<BaseFrame>();
         foreach (BaseFrame frame in _frames.Values)
         {
+            frame.Update();
             if (frame.IsActived)
             {
                 actived.Add(frame);
@@ -120,7 +121,6 @@ class UIManager
         }
         foreach (BaseFrame frame in actived)
         {
-            frame.Update();
             frame.SetViewportsEnabled(!actived.Exists(other => other != frame && other.DisableViewports));
         }
     }
