@@ -5,8 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 class HallFrame : BaseFrame
 {
-    private static UIData s_curData;
-    private static Stack<UIData> s_backStack = new Stack<UIData>();
+    private UIData _curData;
+    private Stack<UIData> _backStack = new Stack<UIData>();
 
     public HallFrame() : base(FrameID.HALL_FRAME, "HallFrame")
     {
@@ -40,19 +40,20 @@ class HallFrame : BaseFrame
     /// </summary>
     public static void ActiveFrame(UIData data, bool isBack)
     {
+        HallFrame hall = (HallFrame)App.UI.GetFrame(FrameID.HALL_FRAME);
         if (data == null)
         {
             return;
         }
-        if (s_curData != null)
+        if (hall._curData != null)
         {
-            App.UI.DeActive(s_curData.ID);
+            App.UI.DeActive(hall._curData.ID);
             if (!isBack)
             {
-                s_backStack.Push(s_curData);
+                hall._backStack.Push(hall._curData);
             }
         }
-        s_curData = data;
+        hall._curData = data;
         App.UI.Active(data.ID, data);
     }
 
@@ -61,14 +62,15 @@ class HallFrame : BaseFrame
     /// </summary>
     public static void ClickBack()
     {
-        if (s_curData != null)
+        HallFrame hall = (HallFrame)App.UI.GetFrame(FrameID.HALL_FRAME);
+        if (hall._curData != null)
         {
-            App.UI.DeActive(s_curData.ID);
-            s_curData = null;
+            App.UI.DeActive(hall._curData.ID);
+            hall._curData = null;
         }
-        if (s_backStack.Count > 0)
+        if (hall._backStack.Count > 0)
         {
-            ActiveFrame(s_backStack.Pop(), true);
+            ActiveFrame(hall._backStack.Pop(), true);
         }
     }
 
@@ -77,7 +79,7 @@ class HallFrame : BaseFrame
     /// </summary>
     public static void CloseSubFrame()
     {
-        s_backStack.Clear();
+        ((HallFrame)App.UI.GetFrame(FrameID.HALL_FRAME))._backStack.Clear();
         ClickBack();
     }
 }
