@@ -281,4 +281,36 @@ public class FrameworkTests : IDisposable
         UFResource.ClearUnusedResourceObject();
         Assert.True(tex == null);
     }
+
+    [Fact]
+    public void AutoClearRunsOncePastItsPeriodAndDropsOnlyOldUnreferencedEntries()
+    {
+        UFResource.Init(string.Empty);
+        UFResource.ClearUnusedResourceObject();
+        UFResource.UFResourceConfig.AutoClearResourcePool = true;
+        try
+        {
+            Texture old = LoadTexture(Write("old.bundle", "Texture\n"));
+            Texture held = LoadTexture(Write("kept.bundle", "Texture\n"));
+            UFResource.AddResourceObjRef(old);
+            UFResource.ReleaseResourceObjRef(old);
+            UFResource.AddResourceObjRef(held);
+            GameFixture.Tick(1, 200f);
+            Texture young = LoadTexture(Write("young.bundle", "Texture\n"));
+            UFResource.AddResourceObjRef(young);
+            UFResource.ReleaseResourceObjRef(young);
+            Assert.True(old != null);
+
+            GameFixture.Tick(1, 150f);
+
+            Assert.True(old == null);
+            Assert.True(young != null);
+            Assert.True(held != null);
+            UFResource.ReleaseResourceObjRef(held);
+        }
+        finally
+        {
+            UFResource.UFResourceConfig.AutoClearResourcePool = false;
+        }
+    }
 }
