@@ -107,7 +107,7 @@ public class ArenaTests
         ArenaReportNGUI view = View<ArenaReportNGUI>(FrameID.ARENA_REPORT_FRAME);
         ReportItemNGUI[] rows = view.ReportItemContainerGrid.GetComponentsInChildren<ReportItemNGUI>(true);
         Assert.Equal(new[] { true, true, false }, rows.Take(3).Select(r => r.gameObject.activeSelf));
-        Assert.Equal(new[] { "33", "Me", "5 minutes ago", "3" }, new[] { rows[0].LabLvLabel.text, rows[0].LabNameLabel.text, rows[0].LabTimeLabel.text, rows[0].RankCounLabel.text });
+        Assert.Equal(new[] { "33", "Ulla", "5 minutes ago", "3" }, new[] { rows[0].LabLvLabel.text, rows[0].LabNameLabel.text, rows[0].LabTimeLabel.text, rows[0].RankCounLabel.text });
         Assert.Equal(new[] { false, true, false, true }, new[] { rows[0].WinSprite.enabled, rows[0].LoseSprite.enabled, rows[0].UpSprite.enabled, rows[0].DwonSprite.enabled });
         Assert.Equal(new[] { "Odo", "2 hours ago", "12" }, new[] { rows[1].LabNameLabel.text, rows[1].LabTimeLabel.text, rows[1].RankCounLabel.text });
         Assert.Equal(new[] { true, false, true, false }, new[] { rows[1].WinSprite.enabled, rows[1].LoseSprite.enabled, rows[1].UpSprite.enabled, rows[1].DwonSprite.enabled });

@@ -102,7 +102,7 @@ internal class ArenaReport : BaseFrame
         int rankChange = isLeftSelf ? (report.isLeftWin ? Math.Abs(report.leftTeam.rank - report.rightTeam.rank) : 0) :
             (report.isLeftWin ? -Math.Abs(report.leftTeam.rank - report.rightTeam.rank) : 0);
 
-        ArenaWrap enemy = report.rightTeam;
+        ArenaWrap enemy = isLeftSelf ? report.rightTeam : report.leftTeam;
         item.LabLvLabel.text = enemy.level.ToString();
         item.LabNameLabel.text = enemy.name;
         item.LabTimeLabel.text = GetTime(report.sysTime);
