@@ -201,7 +201,7 @@ namespace UnityEngine
                 return;
             }
             Type ft = field.FieldType;
-            Type element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+            Type element = ft.IsArray ? ft.GetElementType() : null;
             if (typeof(Object).IsAssignableFrom(ft))
             {
                 field.SetValue(component, Reference(value, ft, root));
@@ -211,7 +211,7 @@ namespace UnityEngine
                 Object[] refs = value.EnumerateArray().Select(item => Reference(item, element, root)).ToArray();
                 Array items = Array.CreateInstance(element, refs.Length);
                 Array.Copy(refs, items, refs.Length);
-                field.SetValue(component, ft.IsArray ? items : Activator.CreateInstance(ft, items));
+                field.SetValue(component, items);
             }
             else
             {

@@ -155,10 +155,7 @@ namespace UnityEngine
                 return false;
             }
             m_started = true;
-            if (CallMessage("Start") is IEnumerator routine)
-            {
-                StartCoroutine(routine);
-            }
+            CallMessage("Start");
             return true;
         }
 
