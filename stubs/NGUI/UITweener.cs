@@ -32,12 +32,19 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void Apply(float t);
 
-    protected void Restart(float time)
+    /// <summary>Gets or adds the tween of type T on the object and starts it over.</summary>
+    protected static T Restart<T>(GameObject go, float time) where T : UITweener
     {
-        duration = time;
-        m_factor = 0f;
-        onFinished = null;
-        enabled = true;
+        T tween = go.GetComponent<T>();
+        if (tween == null)
+        {
+            tween = go.AddComponent<T>();
+        }
+        tween.duration = time;
+        tween.m_factor = 0f;
+        tween.onFinished = null;
+        tween.enabled = true;
+        return tween;
     }
 }
 
@@ -54,14 +61,9 @@ public class TweenPosition : UITweener
 
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
     {
-        TweenPosition tween = go.GetComponent<TweenPosition>();
-        if (tween == null)
-        {
-            tween = go.AddComponent<TweenPosition>();
-        }
+        TweenPosition tween = Restart<TweenPosition>(go, duration);
         tween.from = go.transform.localPosition;
         tween.to = pos;
-        tween.Restart(duration);
         return tween;
     }
 }
@@ -79,14 +81,9 @@ public class TweenScale : UITweener
 
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
-        TweenScale tween = go.GetComponent<TweenScale>();
-        if (tween == null)
-        {
-            tween = go.AddComponent<TweenScale>();
-        }
+        TweenScale tween = Restart<TweenScale>(go, duration);
         tween.from = go.transform.localScale;
         tween.to = scale;
-        tween.Restart(duration);
         return tween;
     }
 }
