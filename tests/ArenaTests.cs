@@ -111,7 +111,8 @@ public class ArenaTests
         Assert.Equal(new[] { false, true, false, true }, new[] { rows[0].WinSprite.enabled, rows[0].LoseSprite.enabled, rows[0].UpSprite.enabled, rows[0].DwonSprite.enabled });
         Assert.Equal(new[] { "Odo", "2 hours ago", "12" }, new[] { rows[1].LabNameLabel.text, rows[1].LabTimeLabel.text, rows[1].RankCounLabel.text });
         Assert.Equal(new[] { true, false, true, false }, new[] { rows[1].WinSprite.enabled, rows[1].LoseSprite.enabled, rows[1].UpSprite.enabled, rows[1].DwonSprite.enabled });
-        Assert.True(GameFixture.RunUntil(() => GameObject.Find("map_103_1") != null));
+        Assert.True(GameFixture.RunUntil(() => GameObject.Find("map_103_1") != null && rows[1].PlayerIconTexture.material != null));
+        Assert.Equal(new[] { "player_icon_2", "player_icon_3" }, rows.Take(2).Select(r => r.PlayerIconTexture.material.mainTexture.name));
 
         rows[0].BtnPlayListener.OnClick();
         Assert.NotNull(App.UI.GetActivedFrame(FrameID.CONNECTING_FRAME));

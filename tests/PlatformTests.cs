@@ -119,7 +119,7 @@ public class PlatformTests
 
         account.Name = "hero";
         account.AttachName = "dl";
-        account.Password = "pw";
+        account.Password = "secret-pw";
         account.ServerInfo = new ServerConf.ServerInfo { ServerID = 7, Name = "East", Host = "127.0.0.1", Port = 8123 };
         account.BGMVolume = 0.7f;
         account.SEVolume = 0.2f;
@@ -133,7 +133,8 @@ public class PlatformTests
         AccountProp loaded = new AccountProp();
         loaded.LoadSetting();
 
-        Assert.Equal(new[] { "hero", "dl", "pw" }, new[] { loaded.Name, loaded.AttachName, loaded.Password });
+        Assert.Equal(new[] { "hero", "dl", "" }, new[] { loaded.Name, loaded.AttachName, loaded.Password });
+        Assert.DoesNotContain("secret-pw", File.ReadAllText(file));
         Assert.Equal("7|East|127.0.0.1|8123", loaded.ServerInfo.ToString());
         Assert.Equal(8123, loaded.ServerInfo.Port);
         Assert.Equal(0.7f, AudioMgr.BGMVolume);

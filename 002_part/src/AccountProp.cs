@@ -88,7 +88,8 @@ class AccountProp
         Debug.LogError("save account=" + Name);
         PlayerPrefs.SetString("account", Name);
         PlayerPrefs.SetString("attach_account", AttachName);
-        PlayerPrefs.SetString("password", Password);
+        // The password is not kept on the device; a plain one saved before is removed.
+        PlayerPrefs.DeleteKey("password");
         // A null ServerInfo leaves any earlier saved server in place.
         if (ServerInfo != null)
         {

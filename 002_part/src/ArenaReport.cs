@@ -112,7 +112,7 @@ internal class ArenaReport : BaseFrame
         item.DwonSprite.enabled = rankChange < 0;
         item.RankCounLabel.text = rankChange != 0 ? Math.Abs(rankChange).ToString() : string.Empty;
 
-        UFResource.ReqTexture(ResPathManager.GetResPath(ResPathManager.TexturePath, report.leftTeam.icon + ".bundle"), delegate(Texture tex)
+        UFResource.ReqTexture(ResPathManager.GetResPath(ResPathManager.TexturePath, enemy.icon + ".bundle"), delegate(Texture tex)
         {
             Material mat = UFRuntime.GetMaterial(tex, Shader.Find("Custom/ColoredMask"));
             mat.SetTexture("_MaskTex", App.UI.Root.HeroIconTmp.BGEx.material.GetTexture("_MaskTex"));

@@ -148,7 +148,7 @@ class TaskFrame : BaseFrame
                      }
                      GameObject item = taskScriptList[count].gameObject;
                      NGUITools.SetActive(item, true);
-                     if ((prop.Progress == prop.Conf.conditionParam1 && prop.Conf.type != 2) ||
+                     if ((prop.Progress >= prop.Conf.conditionParam1 && prop.Conf.type != 2) ||
                          (prop.Conf.type == 2 && App.Clock.LocalTime.TimeOfDay > prop.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay < prop.endTime.TimeOfDay)) {
                          // Names start with "0" for claimable tasks and "1" for others; with the
                          // grid sorted by name, claimable tasks come first. For example, item 3
@@ -159,7 +159,7 @@ class TaskFrame : BaseFrame
                      }
 
                      FillTaskItem(taskScriptList[count], prop);
-                     if(prop.Progress == prop.Conf.conditionParam1) {
+                     if(prop.Progress >= prop.Conf.conditionParam1) {
                         // Tutorial hooks use the slot index, so the same key "task_item0" can
                         // point to different tasks across refreshes.
                         tutorial.Singleton<tutorial.TutorialManager>.Get().RegistUIButton(taskScriptList[count].GetComponent<UIEventListener>(), "task_item" + count);

@@ -228,9 +228,11 @@ class UCManager : BasePlatFunc, IPlatCallBack, IPlatFuncs
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             Debug.Log("GetKeyDown Escape");
-            AndroidJavaClass ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = ajc.GetStatic<AndroidJavaObject>("currentActivity");
-            jo.Call("Quit");
+            using (AndroidJavaClass ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo = ajc.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                jo.Call("Quit");
+            }
         }
     }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
     /// <summary>
     /// A Java object reference; the only live one is the activity, whose calls go to UnityPlayerActivity.
     /// </summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         internal readonly string m_className;
 
@@ -24,6 +24,11 @@ namespace UnityEngine
             {
                 Debug.LogWarning("AndroidJavaObject " + m_className + " ignores " + methodName);
             }
+        }
+
+        /// <summary>Holds no native reference here, so there is nothing to release.</summary>
+        public void Dispose()
+        {
         }
     }
 
