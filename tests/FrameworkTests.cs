@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
@@ -63,6 +65,21 @@ public class FrameworkTests : IDisposable
         Assert.Equal("cube", go.name);
         Assert.Equal("click", clip.name);
         Assert.Equal("thing", obj.name);
+        object decompressMgr = typeof(UFResource).GetField("m_ufDecompressMgr", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Empty((IList)decompressMgr.GetType().GetField("m_taskList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(decompressMgr));
+    }
+
+    [Fact]
+    public void FramesAfterDeInitRunWithoutAConfigAndTheNextRequestInitsAgain()
+    {
+        UFResource.DeInit();
+        UFResource.Update(Time.time);
+        string text = null;
+
+        UFResource.ReqText(Write("again.txt", "again"), t => text = t);
+        GameFixture.Tick(2);
+
+        Assert.Equal("again", text);
     }
 
     [Fact]
@@ -225,7 +242,7 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void MissingFileIsTriedSixTimesThenFailsWithoutCallback()
+    public void MissingFileIsTriedSixTimesThenFailsWithoutCallbackAndTheNextRequestLoadsItAgain()
     {
         string sixth = null;
         string seventh = null;
@@ -240,6 +257,9 @@ public class FrameworkTests : IDisposable
 
         Assert.Equal("found", sixth);
         Assert.Null(seventh);
+        UFResource.ReqText(Write("seventh.txt", null), t => seventh = t);
+        GameFixture.Tick(2);
+        Assert.Equal("late", seventh);
     }
 
     [Fact]

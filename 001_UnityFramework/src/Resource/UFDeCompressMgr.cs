@@ -14,8 +14,8 @@ namespace UnityFramework.Resource
         internal void DeCompress(UFResourceObject resObj,  AssetBundle assetBundle)
         {
             UFDeCompressTask task = new UFDeCompressTask(resObj, UFResource.UFResRootScript, assetBundle, this);
-            task.StartDecompress();
             m_taskList.Add(task);
+            task.StartDecompress();
         }
 
         public void OnDecompressed(UFDeCompressTask task, UnityEngine.Object asset)

@@ -37,9 +37,10 @@ namespace UnityFramework.Resource
                 }
                 catch (Exception e)
                 {
-                    // An exception here is only logged, so the resource object stays in
-                    // Decompressing and its waiting callbacks never fire.
+                    // When no asset could be read, the resource object is reported as failed.
                     Debug.LogError("Get exceptions when StartDecompress, m_resObj.Key:"+m_resObj.Key+"  exception:"+e);
+                    if (m_resObj.Status == Status.Decompressing)
+                        OnDecompressed(null);
                 }
             }
             else
@@ -68,11 +69,10 @@ namespace UnityFramework.Resource
                 Debug.LogError("The resource with type:"+m_resObj.UFLoaderObjectType+" does not need to be decompress!!");
             }
 
-            // Yielding a null request only waits one frame, so an unhandled type reaches
-            // request.asset with no request.
+            // Yielding a null request only waits one frame; an unhandled type then reports no asset.
             yield return request;
             
-            OnDecompressed(request.asset);
+            OnDecompressed(request != null ? request.asset : null);
         }
 
 
@@ -80,7 +80,8 @@ namespace UnityFramework.Resource
         {
             // Passing false unloads only the bundle's own data, so the extracted asset that is now
             // cached stays alive.
-            m_assetBundle.Unload(false);
+            if (m_assetBundle != null)
+                m_assetBundle.Unload(false);
             
             m_assetBundle = null;
             m_mgr = null;
@@ -89,7 +90,7 @@ namespace UnityFramework.Resource
         void OnDecompressed(UnityEngine.Object asset)
         {
             int memorySize = 0;
-            if (UFResource.UFResourceConfig.IsDebugLog)
+            if (UFResource.UFResourceConfig.IsDebugLog && asset != null)
             {
                 if (!(asset is GameObject))
                 {

@@ -35,9 +35,10 @@ namespace UnityFramework.Resource
 
         internal void OnLoadFailed(UFLoaderTask task)
         {
-            // A failed load leaves the resource object in the pool with status Loading, so later
-            // requests for the same key only queue callbacks.
+            // A failed load takes the resource object out of the pool, so a later request for the
+            // same key loads it again. Its waiting callbacks are dropped.
             UnityEngine.Debug.LogError("Failed to load file, key is "+task.ResObj.Key);
+            UFResource.UFResObjPool.RemoveFailedResourceObject(task.ResObj);
             task.DeInit();
             m_loadTaskList.Remove(task);
         }

@@ -70,8 +70,8 @@ namespace UnityFramework.Resource
                 if(m_retryCount > 0)
                 {
                     m_retryCount--;
-                    // A retry starts a new coroutine and replaces m_www without disposing of the
-                    // request that failed.
+                    // A retry disposes of the request that failed, then starts a new coroutine.
+                    SafeReleaseWWW();
                     StartLoad();
                 }
                 else

@@ -82,8 +82,22 @@ namespace UnityFramework.Resource
             }
         }
 
+        /// <summary>
+        /// Marks a resource that could not be loaded or decompressed as invalid and removes it.
+        /// </summary>
+        internal void RemoveFailedResourceObject(UFResourceObject resObj)
+        {
+            resObj.Status = Status.Invalid;
+            m_resObjDic.Remove(resObj.Key);
+        }
+
         internal void OnDecompressedResource(UFResourceObject resObj, UnityEngine.Object asset)
         {
+            if (asset == null)
+            {
+                RemoveFailedResourceObject(resObj);
+                return;
+            }
             // Maps the asset's instance ID to its resource object so that AddResourceObjRef and
             // ReleaseResourceObjRef can find it from the asset alone.
             m_resObjectInstanceMap.Add(asset.GetInstanceID(), resObj);

@@ -301,7 +301,7 @@ namespace UnityFramework.Resource
         /// </summary>
         internal static void Update(float tick)
         {
-            if (UFResourceConfig.AutoClearResourcePool)
+            if (UFResourceConfig != null && UFResourceConfig.AutoClearResourcePool)
             {
                 if (Time.time - s_clearResObjTick > m_ufResourceConf.ClearResourcePoolTimePeriod)
                 {

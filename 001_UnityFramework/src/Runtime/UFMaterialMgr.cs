@@ -35,23 +35,21 @@ namespace UnityFramework.Runtime
                 return null;
             }
 
-            // Names are joined without a separator, so different name pairs can produce the same
-            // key, for example "ab"+"c" and "a"+"bc".
-            string newKey =  texture.name + shader.name + uniqueID;
+            // The same key as the material's name, which ReleaseSmartMaterial is given.
+            string newKey =  texture.name + "&&" + shader.name + "&&" + uniqueID;
             // 判断是否已经存在
             if (m_matDic.ContainsKey(newKey))
             {
                 UFSmartMaterialBase smartMat = m_matDic[newKey];
-                smartMat.AddRef();
-                // Both branches return the same value, so a destroyed material yields null while
-                // the count still rises.
+                // A material destroyed elsewhere is dropped and built again below.
                 if (smartMat.Material)
                 {
+                    smartMat.AddRef();
                     return smartMat.Material;
                 }
                 else
                 {
-                    return smartMat.Material;
+                    m_matDic.Remove(newKey);
                 }
             }
 

@@ -33,7 +33,7 @@ namespace UnityFramework.Runtime.Materials
             // This reference is released in Clear, so each constructed material holds exactly one
             // on its texture.
             resObj.AddRef();
-            m_key = tex.name + shader.name + uniqueID;
+            m_key = tex.name + "&&" + shader.name + "&&" + uniqueID;
             m_mat = new Material(shader);
             m_mat.mainTexture = tex;
             m_mat.name = m_key;
