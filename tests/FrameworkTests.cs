@@ -70,19 +70,6 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void FramesAfterDeInitRunWithoutAConfigAndTheNextRequestInitsAgain()
-    {
-        UFResource.DeInit();
-        UFResource.Update(Time.time);
-        string text = null;
-
-        UFResource.ReqText(Write("again.txt", "again"), t => text = t);
-        GameFixture.Tick(2);
-
-        Assert.Equal("again", text);
-    }
-
-    [Fact]
     public void CancelReqResourceStopsOnlyTheCancelledCallback()
     {
         string url = Write("cancel.txt", "left");
@@ -159,6 +146,7 @@ public class FrameworkTests : IDisposable
         Assert.Equal("0", UFResource.ReqText(url, t => text = t));
 
         UFResource.DeInit();
+        UFResource.Update(Time.time);
         text = null;
         Assert.NotEqual("0", UFResource.ReqText(url, t => text = t));
         Assert.Null(text);
