@@ -43,11 +43,8 @@ namespace UnityFramework.Resource
             m_script.StartCoroutine(CoroutineWWW(m_url));
         }
 
-        IEnumerator CoroutineWWW(string path)
+        IEnumerator CoroutineWWW(string url)
         {
-            
-            string url = path;
-            
             // On web player builds the configured version is added as a query string so a cached
             // response is not reused.
             if(Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform ==  RuntimePlatform.OSXWebPlayer)

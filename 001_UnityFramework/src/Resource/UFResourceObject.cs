@@ -28,7 +28,7 @@ namespace UnityFramework.Resource
         /// Static, so request IDs are unique across all resource objects. The pool relies on that
         /// for its callback map.
         /// </summary>
-        private static Int64 GUID = 0;
+        private static Int64 s_lastRequestID = 0;
         
         UFResourceObjectType m_resType;
         private Status m_status;
@@ -98,8 +98,8 @@ namespace UnityFramework.Resource
 
         internal string AddCallback(Delegate callback)
         {
-            GUID++;
-            string requestID = GUID.ToString();
+            s_lastRequestID++;
+            string requestID = s_lastRequestID.ToString();
             m_callbackDic.Add(requestID, callback);
             return requestID;
         }

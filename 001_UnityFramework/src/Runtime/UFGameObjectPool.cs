@@ -65,10 +65,10 @@ namespace UnityFramework.Runtime
                 UnityEngine.Object newObj = UFRuntime.Instantiate(obj);
                 // Pooled copies persist across scene loads, like the root they are parented to.
                 UnityEngine.Object.DontDestroyOnLoad(newObj);
-                UFPoolObject ufmoPoolObj = new UFPoolObject(originInstanceID, newObj);
-                ufmoPoolObj.UseStatus = UFPoolObject.Status.Used;
-                used.Add(ufmoPoolObj);
-                m_pObjectDic.Add(newObj.GetInstanceID(), ufmoPoolObj);
+                UFPoolObject poolObj = new UFPoolObject(originInstanceID, newObj);
+                poolObj.UseStatus = UFPoolObject.Status.Used;
+                used.Add(poolObj);
+                m_pObjectDic.Add(newObj.GetInstanceID(), poolObj);
 
                 return newObj as GameObject;
             }
@@ -76,12 +76,12 @@ namespace UnityFramework.Runtime
             {
                 // Reused objects are returned still inactive and under PoolRoot; callers must
                 // activate and reparent them.
-                UFPoolObject fp = unUsed[0];
+                UFPoolObject poolObj = unUsed[0];
                 unUsed.RemoveAt(0);
-                used.Add(fp);
-                fp.UseStatus = UFPoolObject.Status.Used;
+                used.Add(poolObj);
+                poolObj.UseStatus = UFPoolObject.Status.Used;
 
-                return fp.PObject as GameObject;
+                return poolObj.PObject as GameObject;
             }
         }
         /// <summary>
@@ -134,10 +134,10 @@ namespace UnityFramework.Runtime
                 // 清理帮助列表
                 m_helpRemoveList.Clear();
 
-                List<UFPoolObject> temp = m_unUsedDic[key];
-                for (int i = 0; i < temp.Count; i++)
+                List<UFPoolObject> unUsed = m_unUsedDic[key];
+                for (int i = 0; i < unUsed.Count; i++)
                 {
-                    UFPoolObject pObj = temp[i];
+                    UFPoolObject pObj = unUsed[i];
                     // Flagged objects are skipped even on a forced clear.
                     if (!pObj.DontDestroyWhenClearPool)
                     {
@@ -157,13 +157,13 @@ namespace UnityFramework.Runtime
                 // 清理
                 for (int i = 0; i < m_helpRemoveList.Count; i++)
                 {
-                    UFPoolObject toR = m_helpRemoveList[i];
-                    temp.Remove(toR);
-                    if (m_pObjectDic.ContainsKey(toR.PObject.GetInstanceID()))
+                    UFPoolObject toRemove = m_helpRemoveList[i];
+                    unUsed.Remove(toRemove);
+                    if (m_pObjectDic.ContainsKey(toRemove.PObject.GetInstanceID()))
                     {
-                        m_pObjectDic.Remove(toR.PObject.GetInstanceID());
+                        m_pObjectDic.Remove(toRemove.PObject.GetInstanceID());
                     }
-                    toR.Destroy();
+                    toRemove.Destroy();
                 }
             }
         }

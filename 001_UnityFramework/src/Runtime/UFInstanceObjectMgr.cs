@@ -28,11 +28,11 @@ namespace UnityFramework.Runtime
 			UnityEngine.Object newObj = UnityEngine.Object.Instantiate(obj);
 			// Only sources registered in the resource pool gain a reference; others are cloned
 			// without tracking.
-			UFResourceObject uro = UFResource.UFResObjPool.GetValidResourceObject (instanceID);
-			if (uro != null) 
+			UFResourceObject resObj = UFResource.UFResObjPool.GetValidResourceObject (instanceID);
+			if (resObj != null) 
 			{
-				uro.AddRef ();
-                m_helpObject2ResObjDic.Add(newObj.GetInstanceID(), uro);
+				resObj.AddRef ();
+                m_helpObject2ResObjDic.Add(newObj.GetInstanceID(), resObj);
             }
 			return newObj;
 		}
@@ -47,8 +47,8 @@ namespace UnityFramework.Runtime
             // Objects not created here are still destroyed, just without releasing a reference.
             if (m_helpObject2ResObjDic.ContainsKey(instanceID)) 
             {
-                UFResourceObject uro = m_helpObject2ResObjDic[instanceID];
-                uro.ReleaseRef();
+                UFResourceObject resObj = m_helpObject2ResObjDic[instanceID];
+                resObj.ReleaseRef();
                 m_helpObject2ResObjDic.Remove(instanceID);
             }
             //销毁

@@ -54,10 +54,10 @@ namespace UnityFramework.Runtime
             }
 
             // 不存在，创建，并且返回
-            UFSingleTextureMaterial smartMat2 = new UFSingleTextureMaterial(texture, shader,uniqueID);
-            m_matDic.Add(newKey, smartMat2);
+            UFSingleTextureMaterial newSmartMat = new UFSingleTextureMaterial(texture, shader,uniqueID);
+            m_matDic.Add(newKey, newSmartMat);
 
-            return smartMat2.Material;
+            return newSmartMat.Material;
 
         }
         /// <summary>
