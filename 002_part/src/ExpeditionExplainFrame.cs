@@ -9,9 +9,9 @@ internal class ExpeditionExplainFrame : BaseFrame {
     }
     public override void Init() {
         if (Script) {
-            Script.BtnBackListener.onClick = new UIEventListener.VoidDelegate((UnityEngine.GameObject go) => {
+            Script.BtnBackListener.onClick = delegate {
                 App.UI.DeActive(FrameID.EXPEDITON_EXPLAIN_FRAME);
-            } );
+            };
             // Missing text entry 604 leaves the label empty; literal "\n" sequences in the stored
             // text become real line breaks.
             Script.ContentLabel.text = TextConfig.dic.ContainsKey(604) ? TextConfig.dic[604].value.Replace("\\n", "\n") : string.Empty;
@@ -20,15 +20,15 @@ internal class ExpeditionExplainFrame : BaseFrame {
     }
     public override void Active() {
         base.Active();
-        ScaleObj(Script ? Script.gameObject : null, true, new UIEventListener.VoidDelegate((UnityEngine.GameObject go) => {
+        ScaleObj(Script ? Script.gameObject : null, true, delegate {
             _disableViewports = true;
-        } ));
+        });
     }
     public override void DeActive() {
         // Closing scales the panel out first; base.DeActive runs only in the completion callback,
         // so the frame stays active until the scale-out animation finishes.
-        ScaleObj(Script ? Script.gameObject : null, false, new UIEventListener.VoidDelegate((UnityEngine.GameObject go) => {
+        ScaleObj(Script ? Script.gameObject : null, false, delegate {
             base.DeActive();
-        } ));
+        });
     }
 }

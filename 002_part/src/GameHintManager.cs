@@ -156,14 +156,14 @@ public class GameHintManager
     public void RemoveCanEquipHint()
     {
         // Gathered first and removed after, because removing inside foreach would throw.
-        List<GameHint> tmp = new List<GameHint>();
+        List<GameHint> canEquipHints = new List<GameHint>();
         foreach (GameHint hint in m_hintList)
         {
             if (!(hint is CanEquipHint)) { continue; }
-            tmp.Add(hint);
+            canEquipHints.Add(hint);
         }
 
-        foreach(GameHint hint in tmp)
+        foreach(GameHint hint in canEquipHints)
         {
             m_hintList.Remove(hint);
         }
@@ -186,8 +186,8 @@ public class GameHintManager
         foreach (GameHint hint in m_hintList)
         {
             if (!(hint is CanEquipHint)) { continue; }
-            CanEquipHint tmp = hint as CanEquipHint;
-            if (tmp.HeroID == heroID)
+            CanEquipHint equipHint = hint as CanEquipHint;
+            if (equipHint.HeroID == heroID)
             {
                 return true;
             }
@@ -200,8 +200,8 @@ public class GameHintManager
         foreach (GameHint hint in m_hintList)
         {
             if (!(hint is MissionFinishHint)) { continue; }
-            MissionFinishHint tmp = hint as MissionFinishHint;
-            if (tmp.TaskID == taskID)
+            MissionFinishHint missionHint = hint as MissionFinishHint;
+            if (missionHint.TaskID == taskID)
             {
                 return true;
             }
@@ -214,8 +214,8 @@ public class GameHintManager
         foreach (GameHint hint in m_hintList)
         {
             if (!(hint is ActivityFinishHint)) { continue; }
-            ActivityFinishHint tmp = hint as ActivityFinishHint;
-            if (tmp.TaskID == taskID)
+            ActivityFinishHint activityHint = hint as ActivityFinishHint;
+            if (activityHint.TaskID == taskID)
             {
                 return true;
             }

@@ -86,7 +86,7 @@ class TaskFrame : BaseFrame
         for (var i = 0; i < App.Prop.Tasks.Count; i++)
         {
             var prop = App.Prop.Tasks[i];
-            if(prop.Conf.type != 2)
+            if(prop.Conf.type != (int)TaskFrame.Type.Timelimit)
             {
                 tmpPropList.Add(prop);
                 continue;
@@ -122,7 +122,7 @@ class TaskFrame : BaseFrame
             if (prop == null || prop.Conf == null)
                 continue;
 
-            if (prop.Conf.type == 2)
+            if (prop.Conf.type == (int)TaskFrame.Type.Timelimit)
             {
                 // Strictly greater here but >= in the first pass, so a task ending exactly now is
                 // still dropped earlier and never reaches this check.
@@ -131,7 +131,7 @@ class TaskFrame : BaseFrame
             }
             if (!prop.Finished) {
                 // it is key: 这里区别是任务才有类型区分
-                 if (prop.Conf.type == (int)inData.Type || (inData.Type == TaskFrame.Type.Daily && prop.Conf.type == 2)) {
+                 if (prop.Conf.type == (int)inData.Type || (inData.Type == TaskFrame.Type.Daily && prop.Conf.type == (int)TaskFrame.Type.Timelimit)) {
                      // A new item is cloned only when the pool is exhausted, so taskScriptList
                      // never holds more items than the largest list shown so far.
                      if (count >= taskScriptList.Count) {
@@ -148,8 +148,8 @@ class TaskFrame : BaseFrame
                      }
                      GameObject item = taskScriptList[count].gameObject;
                      NGUITools.SetActive(item, true);
-                     if ((prop.Progress >= prop.Conf.conditionParam1 && prop.Conf.type != 2) ||
-                         (prop.Conf.type == 2 && App.Clock.LocalTime.TimeOfDay > prop.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay < prop.endTime.TimeOfDay)) {
+                     if ((prop.Progress >= prop.Conf.conditionParam1 && prop.Conf.type != (int)TaskFrame.Type.Timelimit) ||
+                         (prop.Conf.type == (int)TaskFrame.Type.Timelimit && App.Clock.LocalTime.TimeOfDay > prop.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay < prop.endTime.TimeOfDay)) {
                          // Names start with "0" for claimable tasks and "1" for others; with the
                          // grid sorted by name, claimable tasks come first. For example, item 3
                          // that is ready becomes "03".
@@ -198,7 +198,7 @@ class TaskFrame : BaseFrame
         for (int i = 0; i < App.Prop.Tasks.Count; i++)
         {
             TaskProp prop = App.Prop.Tasks[i];
-            if (prop.Conf == null || prop.Conf.type != 2)
+            if (prop.Conf == null || prop.Conf.type != (int)TaskFrame.Type.Timelimit)
             {
                 continue;
             }
@@ -267,7 +267,7 @@ class TaskFrame : BaseFrame
             // A bonus ID of 1 uses the exp template and any other ID uses the coin template.
             // bonusCounts and itemCounts are read by the same index, so they must be at least as
             // long as their ID arrays.
-            GameObject awardObj = UFRuntime.Instantiate(prop.Conf.bonusIDs[i] == 1 ? Script.ExpObj : Script.CoinObj) as GameObject;
+            GameObject awardObj = UFRuntime.Instantiate(prop.Conf.bonusIDs[i] == (int)PlayerProp.AwardType.Exp ? Script.ExpObj : Script.CoinObj) as GameObject;
                 if (awardObj != null) {
                     awardObj.transform.parent = item.GridAwardGrid.transform;
                     awardObj.transform.localScale = Vector3.one;
@@ -312,7 +312,7 @@ class TaskFrame : BaseFrame
         bool complete = false;
         // Time-limited tasks count as complete while the clock is inside their start–end window,
         // and progress is not checked. Other types complete once progress reaches conditionParam1.
-        if (prop.Conf.type == 2)
+        if (prop.Conf.type == (int)TaskFrame.Type.Timelimit)
         {
             complete = App.Clock.LocalTime.TimeOfDay > prop.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay < prop.endTime.TimeOfDay;
         }
@@ -334,11 +334,11 @@ class TaskFrame : BaseFrame
             {
                 // Type 0 hints live in the task list and types 1 and 2 in the activity list, so
                 // the matching list is cleared before the reward request.
-                if (prop.Conf.type == 0)
+                if (prop.Conf.type == (int)TaskFrame.Type.Common)
                 {
                     App.HintManager.RemoveFinishTaskHint(prop.ID);
                 }
-                else if (prop.Conf.type == 1 || prop.Conf.type == 2)
+                else if (prop.Conf.type == (int)TaskFrame.Type.Daily || prop.Conf.type == (int)TaskFrame.Type.Timelimit)
                 {
                     App.HintManager.RemoveFinishActivityHint(prop.ID);
                 }
@@ -351,9 +351,9 @@ class TaskFrame : BaseFrame
 
         // The go-to button is shown only for daily tasks, but its handler is set for any
         // incomplete task.
-        NGUITools.SetActive(item.BtnGoListener.gameObject, prop.Conf.type == 1);
+        NGUITools.SetActive(item.BtnGoListener.gameObject, prop.Conf.type == (int)TaskFrame.Type.Daily);
         if (complete == false) {
-            if(prop.Conf.type == 2)
+            if(prop.Conf.type == (int)TaskFrame.Type.Timelimit)
             {
                 item.CompletCountLabel.text = TextConfig.dic[2103].value;
             }

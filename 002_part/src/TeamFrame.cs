@@ -325,7 +325,7 @@ class TeamFrame : BaseFrame
             GameObject obj = _selectDic[_selectHeros[i]].gameObject;
             obj.transform.parent = Script.TeamMemPosObj[i].transform;
             obj.transform.localScale = Vector3.one;
-            TweenPosition tp = TweenPosition.Begin(obj, 0.2f, new Vector3(0, 10, -5));
+            TweenPosition.Begin(obj, 0.2f, new Vector3(0, 10, -5));
         }
     }
 

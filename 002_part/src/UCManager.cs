@@ -150,10 +150,10 @@ class UCManager : BasePlatFunc, IPlatCallBack, IPlatFuncs
         // the SDK call.
         LoginFrame loginFrame = (LoginFrame)App.UI.GetFrame(FrameID.LOGIN_FRAME);
         // The server ID is joined to the pay ID with a comma, e.g. "12" and server 3 give "12,3".
-        string s = payID + "," + loginFrame.CurServerInfo.ServerID;
+        string payInfo = payID + "," + loginFrame.CurServerInfo.ServerID;
 
         // Player name and level must already be loaded; payAmount comes from SetPay.
-        jo.Call("Pay", new object[] { s , uid, App.Prop.Player.Name, App.Prop.Player.Level.ToString(), (float)payAmount });
+        jo.Call("Pay", new object[] { payInfo , uid, App.Prop.Player.Name, App.Prop.Player.Level.ToString(), (float)payAmount });
     }
 
     public void PlatLoginResp(string loginResp)
