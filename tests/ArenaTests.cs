@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G9–G14: arena rank, player info, reports and rank-up popup, the award popup and the expedition
+/// Arena rank, player info, reports and rank-up popup, the award popup and the expedition
 /// explanation.
 /// </summary>
 public class ArenaTests

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// G7: server data parsed into props; G8: the red-dot hint queue and its listeners.
+/// Server data parsed into props, and the red-dot hint queue and its listeners.
 /// </summary>
 public class DataTests
 {

@@ -8,7 +8,7 @@ using UnityFramework.Runtime;
 using Xunit;
 
 /// <summary>
-/// U1-U6: the library's loading, cancelling, reference counting, instancing, pooling and shared
+/// The library's loading, cancelling, reference counting, instancing, pooling and shared
 /// materials, driven through its public API and the engine's frame loop on files in a temp folder.
 /// </summary>
 public class FrameworkTests : IDisposable

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G1: the game starts from its start script.
+/// The game starts from its start script.
 /// </summary>
 public class GameStartTests
 {

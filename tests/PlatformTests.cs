@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G2-G6: platform login (DL and UC), pay, account switch and account settings, with their error
+/// Platform login (DL and UC), pay, account switch and account settings, with their error
 /// paths.
 /// </summary>
 public class PlatformTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G15 task screen and G16 team screen, opened from the hall as the game opens them.
+/// The task screen and the team screen, opened from the hall as the game opens them.
 /// </summary>
 public class TaskTeamTests
 {
